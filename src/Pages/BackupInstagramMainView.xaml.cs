@@ -12,7 +12,7 @@ public partial class BackupInstagramMainView : ContentPage
         this.BindingContext = new BackupInstagramMainVM();
         // The label text is the stored account name followed by "'s " and the localized
         // photos-and-videos string.
-        username.Text = Properties.Settings1.Default.InstagramUserName + "'s " + Resources.Strings.AppResources.PhotosandVideos;
+        username.Text = Properties.Settings1.Default.InstagramUserName + "'s " + BririRo.Resources.Strings.AppResources.PhotosandVideos;
         username2.Text = Properties.Settings1.Default.InstagramUserName;
 
     }

@@ -4,7 +4,7 @@ namespace BririRo.Pages;
 
 public partial class DashboardPage : ContentPage
 {
-	public DashboardPage(DashboardViewModel viewModel)
+	public DashboardPage(DashboardPageViewModel viewModel)
 	{
 		InitializeComponent();
 		BindingContext = viewModel;

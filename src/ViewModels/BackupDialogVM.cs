@@ -348,7 +348,7 @@ public class BackupDialogVM : BaseViewModel
     /// Cancels and detaches the running transfer, then clears it. A later CancelCommand then closes
     /// the dialog directly.
     /// </summary>
-    protected async void OnDisposeInternal()
+    protected override async void OnDisposeInternal()
     {
         if(mTransferManager != null)
         {

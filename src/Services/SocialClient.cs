@@ -1,0 +1,63 @@
+using System.Text.Json;
+using BririRo.Models;
+using Microsoft.Maui.Authentication;
+
+namespace BririRo.Services;
+
+/// <summary>What the Facebook and Instagram managers share: the sign-in, the Graph calls with
+/// their paging and errors, and the download of media.</summary>
+public static class SocialClient
+{
+    private static readonly HttpClient Http = new HttpClient();
+
+    /// <summary>An error answer of the API, with its message.</summary>
+    public class ApiException(string message) : Exception(message);
+
+    /// <summary>Signs in with the web authenticator; returns the access token and the user's name
+    /// read from the field of /me.</summary>
+    public static async Task<(string Token, string Name)> SignInAsync(string authorizeUrl, string callbackUrl, string graphUrl, string nameField)
+    {
+        var result = await WebAuthenticator.Default.AuthenticateAsync(new Uri(authorizeUrl), new Uri(callbackUrl));
+        var me = await GetAsync($"{graphUrl}/me?fields={nameField}&access_token={Uri.EscapeDataString(result.AccessToken)}");
+        return (result.AccessToken, me.GetProperty(nameField).GetString());
+    }
+
+    public static async Task<JsonElement> GetAsync(string url)
+    {
+        using var response = await Http.GetAsync(url);
+        var json = JsonDocument.Parse(await response.Content.ReadAsStringAsync()).RootElement;
+        if (json.TryGetProperty("error", out var error))
+            throw new ApiException(error.GetProperty("message").GetString());
+        response.EnsureSuccessStatusCode();
+        return json;
+    }
+
+    /// <summary>Every item of a list, following its paging.</summary>
+    public static async Task<List<JsonElement>> GetAllAsync(string url)
+    {
+        var items = new List<JsonElement>();
+        while (url != null)
+        {
+            var page = await GetAsync(url);
+            items.AddRange(page.GetProperty("data").EnumerateArray());
+            url = page.TryGetProperty("paging", out var paging) && paging.TryGetProperty("next", out var next) ? next.GetString() : null;
+        }
+        return items;
+    }
+
+    /// <summary>Saves each item in the folder as &lt;id&gt;&lt;extension&gt;; returns how many were saved.</summary>
+    public static async Task<int> DownloadAsync(IEnumerable<MediaItem> media, string folder)
+    {
+        Directory.CreateDirectory(folder);
+        var count = 0;
+        foreach (var item in media)
+        {
+            var extension = Path.GetExtension(new Uri(item.Url).AbsolutePath);
+            if (string.IsNullOrEmpty(extension))
+                extension = item.IsVideo ? ".mp4" : ".jpg";
+            await File.WriteAllBytesAsync(Path.Combine(folder, item.Id + extension), await Http.GetByteArrayAsync(item.Url));
+            count++;
+        }
+        return count;
+    }
+}

@@ -1,0 +1,29 @@
+using BririRo.ViewModels;
+
+namespace BririRo.Windows;
+
+/// <summary>Shows a backup's progress: it starts the backup when it appears, returns to the root
+/// when the backup has finished, and disposes the view model (cancelling a running copy) when it goes.</summary>
+public partial class BackupDialogPage : ContentPage
+{
+    private readonly BackupDialogVM mBackupDialogVM;
+
+    public BackupDialogPage(BackupDialogVM backupDialogVM)
+    {
+        InitializeComponent();
+        BindingContext = mBackupDialogVM = backupDialogVM;
+        mBackupDialogVM.Finished += () => MainThread.BeginInvokeOnMainThread(() => App.NavigationService.NavigateToRoot());
+    }
+
+    protected override void OnAppearing()
+    {
+        base.OnAppearing();
+        MainThread.InvokeOnMainThreadAsync(mBackupDialogVM.StartBackup);
+    }
+
+    protected override void OnDisappearing()
+    {
+        base.OnDisappearing();
+        mBackupDialogVM.Dispose();
+    }
+}
