@@ -16,6 +16,7 @@ public static class Host
     public static void Launch(Func<MauiApp> createMauiApp)
     {
         DispatcherProvider.SetCurrent(new HostDispatcherProvider());
+        DependencyService.RegisterSingleton<IFontNamedSizeService>(new HostFontSizes());
         SetDefault(typeof(Launcher), new HostLauncher());
         SetDefault(typeof(Email), new HostEmail());
         SetDefault(typeof(WebAuthenticator), new HostWebAuthenticator());
@@ -132,6 +133,19 @@ public static class Host
             timer?.Dispose();
             timer = null;
         }
+    }
+
+    /// <summary>The point sizes of the named font sizes (Title, Caption ...) that the XAML uses.</summary>
+    class HostFontSizes : IFontNamedSizeService
+    {
+        public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => size switch
+        {
+            NamedSize.Micro => 10,
+            NamedSize.Small or NamedSize.Caption => 12,
+            NamedSize.Large => 20,
+            NamedSize.Title => 24,
+            _ => 16,
+        };
     }
 
     /// <summary>Prints what it would open in the browser.</summary>
