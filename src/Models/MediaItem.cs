@@ -8,5 +8,5 @@ public class MediaItem
     public DateTime Time { get; set; }
     public bool IsVideo { get; set; }
 
-    public override string ToString() => $"{(IsVideo ? "Video" : "Photo")} {Time:yyyy-MM-dd HH:mm}";
+    public override string ToString() => $"{(IsVideo ? "Video" : "Photo")} {Id} {Time:yyyy-MM-dd HH:mm}";
 }

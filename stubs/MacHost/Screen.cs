@@ -18,15 +18,13 @@ public static class Screen
 
     public static void Quit() => quit = true;
 
-    /// <summary>Asks the user; the next input line answers. Outside the screen's loop (a test's
-    /// own calls) the line is read at once.</summary>
+    /// <summary>Asks the user (the question shows again under the page); the next input line
+    /// answers. Outside the screen's loop (a test's own calls) the line is read at once.</summary>
     public static Task<string?> AskAsync(string question)
     {
+        Console.WriteLine(question);
         if (!running)
-        {
-            Console.WriteLine(question);
             return Task.FromResult(Console.In.ReadLine());
-        }
         var answer = new TaskCompletionSource<string?>();
         pendingQuestion = question;
         pending = answer;
