@@ -1,6 +1,5 @@
+using System.Globalization;
 using System.Text.Json;
-using BririRo.Helper;
-using BririRo.Helpers;
 using BririRo.Models;
 using BririRo.Properties;
 using BririRo.Services;
@@ -24,53 +23,31 @@ public static class FacebookManager
         return false;
     }
 
-    public static async Task SignInAsync(bool openMainView)
-    {
-        try
-        {
-            var (token, name) = await SocialClient.SignInAsync(
-                $"{ApplicationParameters.FacebookLoginUrl}?client_id={ApplicationParameters.FacebookAppId}&redirect_uri={Uri.EscapeDataString(ApplicationParameters.FacebookCallbackUrl)}&response_type=token&scope=user_photos,user_videos",
-                ApplicationParameters.FacebookCallbackUrl, ApplicationParameters.FacebookGraphUrl, "name");
-            Settings1.Default.FacebookAccessToken = token;
-            Settings1.Default.FacebookUserName = name;
-            Settings1.Default.Save();
-            if (openMainView)
-                await MainThread.InvokeOnMainThreadAsync(() => App.NavigationService.NavigateTo(AppPages.BackupFacebookMainView, null));
-        }
-        catch (Exception e)
-        {
-            new MyLogger().Log(e.Message);
-            await CommonMethods.Alert("Facebook", e.Message);
-        }
-    }
+    public static Task SignInAsync(bool openMainView) => SocialClient.SignInAsync("Facebook",
+        $"{ApplicationParameters.FacebookLoginUrl}?client_id={ApplicationParameters.FacebookAppId}&redirect_uri={Uri.EscapeDataString(ApplicationParameters.FacebookCallbackUrl)}&response_type=token&scope=user_photos,user_videos",
+        ApplicationParameters.FacebookCallbackUrl, ApplicationParameters.FacebookGraphUrl, "name",
+        (token, name) => (Settings1.Default.FacebookAccessToken, Settings1.Default.FacebookUserName) = (token, name),
+        openMainView ? AppPages.BackupFacebookMainView : null);
 
-    /// <summary>The user's uploaded photos (largest image) and videos. A rejected token is
-    /// forgotten, so the next use signs in again.</summary>
+    /// <summary>The user's uploaded photos (largest image) and videos.</summary>
     public static async Task<List<MediaResult>> GetMediaAsync()
     {
         var graph = $"{ApplicationParameters.FacebookGraphUrl}/me";
         var token = Uri.EscapeDataString(Settings1.Default.FacebookAccessToken);
-        try
-        {
-            var photos = await SocialClient.GetAllAsync($"{graph}/photos?type=uploaded&fields=id,images,created_time&access_token={token}");
-            var videos = await SocialClient.GetAllAsync($"{graph}/videos?fields=id,source,created_time&access_token={token}");
-            return photos.Select(photo => Media(photo, photo.GetProperty("images").EnumerateArray()
-                    .MaxBy(image => image.GetProperty("width").GetInt32() * image.GetProperty("height").GetInt32()).GetProperty("source"), false))
-                .Concat(videos.Select(video => Media(video, video.GetProperty("source"), true))).ToList();
-        }
-        catch (SocialClient.ApiException)
-        {
-            Settings1.Default.FacebookAccessToken = "";
-            Settings1.Default.Save();
-            throw;
-        }
+        var photos = await SocialClient.GetAllAsync($"{graph}/photos?type=uploaded&fields=id,images,created_time&access_token={token}", ForgetToken);
+        var videos = await SocialClient.GetAllAsync($"{graph}/videos?fields=id,source,created_time&access_token={token}", ForgetToken);
+        return photos.Select(photo => Media(photo, photo.GetProperty("images").EnumerateArray()
+                .MaxBy(image => image.GetProperty("width").GetInt32() * image.GetProperty("height").GetInt32()).GetProperty("source"), false))
+            .Concat(videos.Select(video => Media(video, video.GetProperty("source"), true))).ToList();
     }
+
+    private static void ForgetToken() => Settings1.Default.FacebookAccessToken = "";
 
     private static MediaResult Media(JsonElement item, JsonElement source, bool isVideo) => new MediaResult
     {
         Id = item.GetProperty("id").GetString(),
         Url = source.GetString(),
-        Time = DateTime.Parse(item.GetProperty("created_time").GetString(), System.Globalization.CultureInfo.InvariantCulture),
+        Time = DateTime.Parse(item.GetProperty("created_time").GetString(), CultureInfo.InvariantCulture),
         IsVideo = isVideo,
     };
 }

@@ -11,9 +11,9 @@ public static class DatabaseService
         using var connection = new SqliteConnection(connectionString);
         connection.Open();
         using var command = connection.CreateCommand();
-        command.CommandText =
-            "CREATE TABLE IF NOT EXISTS McmdStatus (Id INTEGER PRIMARY KEY CHECK (Id = 1), StartedFlag TEXT NOT NULL);" +
-            "INSERT INTO McmdStatus (Id, StartedFlag) VALUES (1, $flag) ON CONFLICT (Id) DO UPDATE SET StartedFlag = excluded.StartedFlag;";
+        command.CommandText = "CREATE TABLE IF NOT EXISTS McmdStatus (Id INTEGER PRIMARY KEY CHECK (Id = 1), StartedFlag TEXT NOT NULL)";
+        command.ExecuteNonQuery();
+        command.CommandText = "INSERT INTO McmdStatus (Id, StartedFlag) VALUES (1, $flag) ON CONFLICT (Id) DO UPDATE SET StartedFlag = excluded.StartedFlag";
         command.Parameters.AddWithValue("$flag", flag);
         return command.ExecuteNonQuery();
     }

@@ -1,5 +1,8 @@
 using System.Text.Json;
+using BririRo.Helper;
+using BririRo.Helpers;
 using BririRo.Models;
+using BririRo.Properties;
 using Microsoft.Maui.Authentication;
 
 namespace BririRo.Services;
@@ -13,13 +16,25 @@ public static class SocialClient
     /// <summary>An error answer of the API, with its message.</summary>
     public class ApiException(string message) : Exception(message);
 
-    /// <summary>Signs in with the web authenticator; returns the access token and the user's name
-    /// read from the field of /me.</summary>
-    public static async Task<(string Token, string Name)> SignInAsync(string authorizeUrl, string callbackUrl, string graphUrl, string nameField)
+    /// <summary>Signs in with the web authenticator, then saves the access token and the user's
+    /// name read from the field of /me, and opens the main view when one is given. A failure is
+    /// told to the user.</summary>
+    public static async Task SignInAsync(string service, string authorizeUrl, string callbackUrl, string graphUrl, string nameField, Action<string, string> save, AppPages? mainView)
     {
-        var result = await WebAuthenticator.Default.AuthenticateAsync(new Uri(authorizeUrl), new Uri(callbackUrl));
-        var me = await GetAsync($"{graphUrl}/me?fields={nameField}&access_token={Uri.EscapeDataString(result.AccessToken)}");
-        return (result.AccessToken, me.GetProperty(nameField).GetString());
+        try
+        {
+            var result = await WebAuthenticator.Default.AuthenticateAsync(new Uri(authorizeUrl), new Uri(callbackUrl));
+            var me = await GetAsync($"{graphUrl}/me?fields={nameField}&access_token={Uri.EscapeDataString(result.AccessToken)}");
+            save(result.AccessToken, me.GetProperty(nameField).GetString());
+            Settings1.Default.Save();
+            if (mainView != null)
+                await MainThread.InvokeOnMainThreadAsync(() => App.NavigationService.NavigateTo(mainView.Value, null));
+        }
+        catch (Exception e)
+        {
+            new MyLogger().Log(e.Message);
+            await CommonMethods.Alert(service, e.Message);
+        }
     }
 
     public static async Task<JsonElement> GetAsync(string url)
@@ -32,15 +47,25 @@ public static class SocialClient
         return json;
     }
 
-    /// <summary>Every item of a list, following its paging.</summary>
-    public static async Task<List<JsonElement>> GetAllAsync(string url)
+    /// <summary>Every item of a list, following its paging. When the API rejects the token,
+    /// forgetToken clears it, so the next use signs in again.</summary>
+    public static async Task<List<JsonElement>> GetAllAsync(string url, Action forgetToken)
     {
         var items = new List<JsonElement>();
-        while (url != null)
+        try
         {
-            var page = await GetAsync(url);
-            items.AddRange(page.GetProperty("data").EnumerateArray());
-            url = page.TryGetProperty("paging", out var paging) && paging.TryGetProperty("next", out var next) ? next.GetString() : null;
+            while (url != null)
+            {
+                var page = await GetAsync(url);
+                items.AddRange(page.GetProperty("data").EnumerateArray());
+                url = page.TryGetProperty("paging", out var paging) && paging.TryGetProperty("next", out var next) ? next.GetString() : null;
+            }
+        }
+        catch (ApiException)
+        {
+            forgetToken();
+            Settings1.Default.Save();
+            throw;
         }
         return items;
     }

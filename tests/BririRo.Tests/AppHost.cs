@@ -1,6 +1,7 @@
 using System.Runtime.CompilerServices;
 using BririRo;
 using BririRo.Properties;
+using BririRo.ViewModels;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -17,7 +18,7 @@ public static class AppHost
     internal static void UseOwnDataFolder()
     {
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateDirectory(Path.Combine(Temp, "data")).FullName);
-        Environment.SetEnvironmentVariable("PATH", Path.GetFullPath("../../../../../stubs/bin") + ":" + Environment.GetEnvironmentVariable("PATH"));
+        Environment.SetEnvironmentVariable("PATH", Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../stubs/bin")) + ":" + Environment.GetEnvironmentVariable("PATH"));
     }
 
     /// <summary>Launches the app with the stand-in drive set to usb (null: no drive) and runs its
@@ -42,10 +43,25 @@ public static class AppHost
 
     public static Page CurrentPage(this Window window) => ((NavigationPage)window.Page).CurrentPage;
 
+    public static DashboardPageViewModel Dashboard(this Window window) => (DashboardPageViewModel)window.CurrentPage().BindingContext;
+
+    /// <summary>The social server stand-in on a free port of this machine, serving the files named.</summary>
+    public static SocialServer.Server SocialServer(out string media)
+    {
+        media = Folder("beach.png", "dog.jpg", "sun.jpg", "party.mp4");
+        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        probe.Start();
+        var port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        var server = new SocialServer.Server(media, port, "Ann Example");
+        server.Start();
+        return server;
+    }
+
     /// <summary>A new folder under the tests' own, holding the files named (paths relative to it).</summary>
     public static string Folder(params string[] files)
     {
-        var folder = Directory.CreateTempSubdirectory(Temp + "/f").FullName;
+        var folder = Directory.CreateDirectory(Path.Combine(Temp, Guid.NewGuid().ToString("N")[..8])).FullName;
         foreach (var file in files)
         {
             Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(folder, file)));
