@@ -9,6 +9,10 @@ namespace BririRo.Properties
     {
         public static Settings1 Default { get; } = (Settings1)Synchronized(new Settings1());
 
+        // The settings file goes under the local application data folder, which a new account may not
+        // have yet: DataFolder creates it before the settings are first read.
+        static Settings1() => _ = Models.ApplicationParameters.DataFolder;
+
         /// <summary>The BririRo folder in the user's Pictures, where PC copies go unless changed.</summary>
         public static string DefaultFolderPath =>
             Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyPictures, Environment.SpecialFolderOption.DoNotVerify), "BririRo");
