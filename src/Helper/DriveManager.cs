@@ -8,15 +8,15 @@ namespace BririRo.Helper;
 public static class DriveManager
 {
     /// <summary>
-    /// The BririRo drives: the ready removable drives, the volumes under /Volumes on Mac Catalyst,
-    /// and the folder named by BRIRIRO_USB when it exists (the drive's stand-in on a machine
-    /// without one).
+    /// The BririRo drives: the ready removable drives, the volumes mounted under /Volumes on Mac
+    /// Catalyst (not the links there, such as the startup disk's link to /), and the folder named by
+    /// BRIRIRO_USB when it exists (the drive's stand-in on a machine without one).
     /// </summary>
     public static List<DriveInfo> GetDrives()
     {
         var drives = DriveInfo.GetDrives().Where(d => d.DriveType == DriveType.Removable && d.IsReady).ToList();
         if (OperatingSystem.IsMacCatalyst() && Directory.Exists("/Volumes"))
-            drives.AddRange(Directory.GetDirectories("/Volumes").Select(volume => new DriveInfo(volume)));
+            drives.AddRange(Directory.GetDirectories("/Volumes").Where(volume => new DirectoryInfo(volume).LinkTarget == null).Select(volume => new DriveInfo(volume)));
         var standIn = Environment.GetEnvironmentVariable("BRIRIRO_USB");
         if (!string.IsNullOrEmpty(standIn) && Directory.Exists(standIn))
             drives.Add(new DriveInfo(standIn));

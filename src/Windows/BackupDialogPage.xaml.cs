@@ -1,3 +1,4 @@
+using BririRo.Resources.Strings;
 using BririRo.ViewModels;
 
 namespace BririRo.Windows;
@@ -13,6 +14,10 @@ public partial class BackupDialogPage : ContentPage
         InitializeComponent();
         BindingContext = mBackupDialogVM = backupDialogVM;
         mBackupDialogVM.Finished += () => MainThread.BeginInvokeOnMainThread(() => App.NavigationService.NavigateToRoot());
+        // Asked on the copy's worker thread, which waits for the answer: Yes formats the Apple-formatted
+        // drive to exFAT first, Cancel ends the backup.
+        mBackupDialogVM.AppleFormatDetected += () => MainThread.InvokeOnMainThreadAsync(() =>
+            Window.Page.DisplayAlertAsync(AppResources.FormatBririRoUSB, AppResources.AppleFormatDetectedMessage, AppResources.Yes, AppResources.Cancel)).Result ? true : null;
     }
 
     protected override void OnAppearing()
