@@ -12,17 +12,15 @@ public partial class DashboardPage : ContentPage
         // database no longer marks the job as running. The returned result is never checked.
         var result = DatabaseService.UpdateMcmdStartedFlag("N", ApplicationParameters.DatabaseConnectionString);
 
-        // Terminate the running Python script and batch file processes
+        // Terminate the running Python script and batch file processes that this app started
         KillProcess("python");
-        // Matches by process name only, so other python or cmd processes on the machine may be
-        // ended too.
         KillProcess("cmd");
 
         // Close the application window
         Microsoft.Maui.Controls.Application.Current.Quit();
     }
 
-    // Method to forcefully terminate a process by its name
+    // Method to forcefully terminate this app's processes of that name
     void KillProcess(string processName)
     {
         ProcessSupport.KillProcess(processName);

@@ -270,7 +270,9 @@ public class BackupDialogVM : BaseViewModel
                             }
                             else
                             {
-                                DriveManager.CheckAccess(true);
+                                // Opens the target folder in the system's file browser.
+                                if (DriveManager.CheckAccess(true))
+                                    Process.Start("explorer.exe", [mToDir])?.Dispose();
                             }
                         }
                     });

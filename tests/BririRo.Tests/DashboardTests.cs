@@ -108,15 +108,30 @@ public class DashboardTests
     }
 
     [Fact]
-    public void KillProcessEndsEveryProcessOfThatName()
+    public void KillProcessEndsTheAppsProcessesOfThatNameAndNoOthers()
     {
         var program = Path.Combine(AppHost.Folder(), "bririrosleeper");
         File.Copy("/bin/sleep", program);
         File.SetUnixFileMode(program, UnixFileMode.UserRead | UnixFileMode.UserExecute);
+        // A shell that starts the program in the background, tells its id and waits for it or ends.
+        Process Shell(string then, out Process started)
+        {
+            var shell = Process.Start(new ProcessStartInfo("/bin/sh", ["-c", program + " 60 >/dev/null 2>&1 & echo $!; " + then]) { RedirectStandardOutput = true });
+            started = Process.GetProcessById(int.Parse(shell.StandardOutput.ReadLine()));
+            return shell;
+        }
         using var first = Process.Start(program, "60");
-        using var second = Process.Start(program, "60");
+        // Started through a shell of this app, as a batch file starts its script.
+        using var batch = Shell("wait", out var throughBatch);
+        // Started by a shell that has ended, so it belongs to the machine and not to this app.
+        Shell("", out var other).WaitForExit();
+
         ProcessSupport.KillProcess("bririrosleeper");
         Assert.True(first.WaitForExit(5000));
-        Assert.True(second.WaitForExit(5000));
+        Assert.True(throughBatch.WaitForExit(5000));
+        Assert.False(other.WaitForExit(500));
+        // Nor ended and left unreaped by the machine.
+        Assert.DoesNotContain(") Z ", File.ReadAllText($"/proc/{other.Id}/stat"));
+        other.Kill();
     }
 }

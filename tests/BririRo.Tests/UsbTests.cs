@@ -9,24 +9,39 @@ namespace BririRo.Tests;
 public class UsbTests
 {
     [Fact]
-    public void BackupOfAPickedFolderLandsOnTheDriveAndIsCounted()
+    public void BackupOfAPickedFolderLandsOnTheDriveAndIsCountedAndViewFolderOpensIt()
     {
         var usb = AppHost.Folder();
         var pictures = AppHost.Folder("a.jpg", "b.png", "trip/c.jpg");
-        var window = AppHost.Launch(usb);
-        BackupDialogVM backup = null;
-        ((NavigationPage)window.Page).Pushed += (_, e) => backup ??= e.Page.BindingContext as BackupDialogVM;
-        window.Dashboard().BackupToUSBCommand.Execute(null);
-        var page = Assert.IsType<BackupToUSBPage>(window.CurrentPage());
+        // A file browser that notes the folder it is asked to open.
+        var browser = AppHost.Folder();
+        File.WriteAllText(Path.Combine(browser, "explorer.exe"), "#!/bin/sh\necho \"$1\" > \"$(dirname \"$0\")/opened\"\n");
+        File.SetUnixFileMode(Path.Combine(browser, "explorer.exe"), UnixFileMode.UserRead | UnixFileMode.UserExecute);
+        var path = Environment.GetEnvironmentVariable("PATH");
+        Environment.SetEnvironmentVariable("PATH", browser + ":" + path);
+        try
+        {
+            var window = AppHost.Launch(usb);
+            BackupDialogVM backup = null;
+            ((NavigationPage)window.Page).Pushed += (_, e) => backup ??= e.Page.BindingContext as BackupDialogVM;
+            window.Dashboard().BackupToUSBCommand.Execute(null);
+            var page = Assert.IsType<BackupToUSBPage>(window.CurrentPage());
 
-        AppHost.Answer(pictures + "\n");
-        ((BackuptoUSBPageViewModel)page.BindingContext).BackupSelectedCommand.Execute(null);
+            AppHost.Answer(pictures + "\ny\n");
+            ((BackuptoUSBPageViewModel)page.BindingContext).BackupSelectedCommand.Execute(null);
 
-        AppHost.Eventually(() => window.CurrentPage() is DashboardPage && backup?.CurrentPosition == 3);
-        Assert.Equal("3 files out of 3 were backed up", backup.Status);
-        var copy = Path.Combine(usb, Path.GetFileName(pictures));
-        Assert.Equal("content of trip/c.jpg", File.ReadAllText(Path.Combine(copy, "trip", "c.jpg")));
-        Assert.Equal(3, Directory.GetFiles(copy, "*", SearchOption.AllDirectories).Length);
+            AppHost.Eventually(() => window.CurrentPage() is DashboardPage && backup?.CurrentPosition == 3);
+            Assert.Equal("3 files out of 3 were backed up", backup.Status);
+            var copy = Path.Combine(usb, Path.GetFileName(pictures));
+            Assert.Equal("content of trip/c.jpg", File.ReadAllText(Path.Combine(copy, "trip", "c.jpg")));
+            Assert.Equal(3, Directory.GetFiles(copy, "*", SearchOption.AllDirectories).Length);
+            AppHost.Eventually(() => File.Exists(Path.Combine(browser, "opened")));
+            Assert.Equal(usb + "\n", File.ReadAllText(Path.Combine(browser, "opened")));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("PATH", path);
+        }
     }
 
     [Fact]
