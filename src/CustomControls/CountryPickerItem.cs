@@ -15,13 +15,13 @@ namespace BririRo.CustomControls
         public string CountryName
         {
             get => (string) this.GetValue(CountryPickerItem.CountryNameProperty);
-            set => this.SetValue(CountryPickerItem.CountryNameProperty, (object) value);
+            set => this.SetValue(CountryPickerItem.CountryNameProperty, value);
         }
 
         public string FlagImageSource
         {
             get => (string) this.GetValue(CountryPickerItem.FlagImageSourceProperty);
-            set => this.SetValue(CountryPickerItem.FlagImageSourceProperty, (object) value);
+            set => this.SetValue(CountryPickerItem.FlagImageSourceProperty, value);
         }
 
         public CountryPickerItem()
@@ -29,19 +29,19 @@ namespace BririRo.CustomControls
             // These bindings take this control as their source, so they read its own properties
             // whatever BindingContext it inherits. The path strings must match the property names.
             Microsoft.Maui.Controls.Image image = new Microsoft.Maui.Controls.Image();
-            ((BindableObject) image).SetBinding(Microsoft.Maui.Controls.Image.SourceProperty, (BindingBase) new Binding("FlagImageSource", source: ((object) this)));
-            ((VisualElement) image).HeightRequest = 25.0;
-            ((VisualElement) image).WidthRequest = 25.0;
+            image.SetBinding(Microsoft.Maui.Controls.Image.SourceProperty, new Binding("FlagImageSource", source: this));
+            image.HeightRequest = 25.0;
+            image.WidthRequest = 25.0;
             Microsoft.Maui.Controls.Label label = new Microsoft.Maui.Controls.Label();
-            ((BindableObject) label).SetBinding(Microsoft.Maui.Controls.Label.TextProperty, (BindingBase) new Binding("CountryName", source: ((object) this)));
+            label.SetBinding(Microsoft.Maui.Controls.Label.TextProperty, new Binding("CountryName", source: this));
             // The text is always white and does not follow the app theme.
-            label.TextColor = Microsoft.Maui.Graphics.Color.FromRgb(byte.MaxValue, byte.MaxValue, byte.MaxValue);
-            this.Content = (View) new StackLayout()
+            label.TextColor = Microsoft.Maui.Graphics.Colors.White;
+            this.Content = new StackLayout()
             {
                 Orientation = StackOrientation.Horizontal,
                 Children = {
-                    (IView) image,
-                    (IView) label
+                    image,
+                    label
                 }
             };
         }
