@@ -10,7 +10,7 @@ public partial class DashboardPage : ContentPage
     {
         // Clears the started flag before the processes are killed and the app quits, so the
         // database no longer marks the job as running. The returned result is never checked.
-        var result = DatabaseService.UpdateMcmdStartedFlag("N", ApplicationParameters.DatabaseConnectionString);
+        DatabaseService.UpdateMcmdStartedFlag("N", ApplicationParameters.DatabaseConnectionString);
 
         // Terminate the running Python script and batch file processes that this app started
         KillProcess("python");

@@ -142,7 +142,6 @@ public class BackupDialogVM : BaseViewModel
                 // On Mac Catalyst, any listed drive is enough to start.
                 if(d != null && d.Count > 0)
                 {
-                    var usbInfo = d.FirstOrDefault();
                     result = true;
 
                     if (result)
